@@ -45,6 +45,16 @@ public class TerryBehaviour : MonoBehaviour {
 				if (Game.Paused) {
 						return;
 				}
+				// A tap turns toward that quarter of the screen; the tutorial's four taps, one
+				// for each chute, end it.
+				if (Input.GetMouseButtonDown (0)) {
+						bool left = Input.mousePosition.x < Screen.width / 2;
+						bool lower = Input.mousePosition.y < Screen.height / 2;
+						ChangeDirectionTo (new Vector2 (left ? -1 : 1, lower ? -1 : 1));
+						if (Game.ShouldDisplayTutorial && ++Game.TutorialStep >= 4) {
+								Game.ShouldDisplayTutorial = false;
+						}
+				}
 				// Applies a turn that was queued while the previous turn animation was playing.
 				if (hasNextDirection && !inAnimation) {
 						ChangeDirectionTo(nextDirection);
