@@ -232,9 +232,9 @@ public class JobTests {
 	public void AFinishedTrackIsFollowedByAnotherButNotThreeTimesRunning () {
 		Play (1);
 		EndGame ();
-		Run ("wait 100");
+		Run ("wait 200");
 		string[] tracks = log.ToString ().Split ('\n').Where (l => l.StartsWith ("sound: music")).ToArray ();
-		Assert.InRange (tracks.Length, 14, 20);
+		Assert.InRange (tracks.Length, 26, 36);
 		Assert.DoesNotContain (tracks.Skip (2).Select ((t, i) => t == tracks [i] && t == tracks [i + 1]), same => same);
 		Assert.Equal (2, tracks.Distinct ().Count ());
 	}
