@@ -181,9 +181,7 @@ public class JobTests {
 		Run ("click EndScreen RateButtonPressed");
 		Application.platform = RuntimePlatform.LinuxPlayer;
 		Run ("click EndScreen RateButtonPressed");
-		Assert.Contains ("open URL: https://itunes.apple.com/us/app/terry-egg-catcher/id966764044?ls=1&mt=8", log.ToString ());
-		Assert.Contains ("open URL: market://details?id=com.example.Egg_Catcher", log.ToString ());
-		Assert.Contains ("open URL: http://studio.example/", log.ToString ());
+		Assert.Matches ("open URL: https://itunes.apple.com/.*\nopen URL: market://details.*\nopen URL: http://studio.example/\n", log.ToString ());
 		Assert.StartsWith ("[Menu(level 2)]", Run ("click EndScreen MenuButtonPressed"));
 		Play (2);
 		EndGame ();
