@@ -61,6 +61,9 @@ public class ApplicationBehaviour : MonoBehaviour {
 
 		public void ReturnToMenu() {
 				Game.InGame = false;
+				// Back from a paused game must not leave time frozen for the next one.
+				Destroy (pauseScreen);
+				Time.timeScale = 1;
 				Destroy (game);
 				Destroy (endScreen);
 				menu.SetActive (true);

@@ -224,6 +224,10 @@ public class JobTests {
 	public void EscapeInAGameReturnsToTheMenu () {
 		Play (3);
 		Assert.Equal ("[Menu(level 3)] score 0 lives 3 level 9 | highscore 0", Run ("key Escape"));
+		// Also from a paused game, and the next game runs.
+		Play (3);
+		Assert.StartsWith ("[Menu(level 3)]", Run ("click Background PauseGame", "key Escape"));
+		Play (3);
 	}
 
 	[Fact]
