@@ -109,7 +109,7 @@ public class EggBehaviour : MonoBehaviour {
 		IEnumerator AddChick() {
 				yield return new WaitForSeconds (0.3f);
 				GameObject background = GameObject.FindGameObjectWithTag("Background");
-				GameBahaviour game = (GameBahaviour)background.GetComponent<GameBahaviour> ();
+				GameBahaviour game = background.GetComponent<GameBahaviour> ();
 				game.AddChick (egg.transform.position.x);
 				Game.Lives--;
 		}

@@ -128,7 +128,7 @@ public class EndScreenBehaviour : ScreenBehaviour {
         Dictionary<string, string> eggProps = new Dictionary<string, string>();
 
         //It is mandatory to have required properties for an object: title, type
-        eggProps["og:title"] = "I just caught " + ((int)(Game.Score/Game.EggValue)).ToString() + " eggs and scored " + ((int)Game.Score).ToString() + " points in Rollin' Eggs! Can you do better?";
+        eggProps["og:title"] = "I just caught " + (Game.Score/Game.EggValue).ToString() + " eggs and scored " + Game.Score.ToString() + " points in Rollin' Eggs! Can you do better?";
         eggProps["og:type"] = "rollin-eggs:egg";
         eggProps["fb:app_id"] = "YOUR_FACEBOOK_APP_ID";
 

@@ -154,7 +154,7 @@ public class GameBahaviour : ScreenBehaviour {
 		private void UpdateScore() {
 				if (Game.Score > score) {
 						score = Game.Score;
-						((ScoreLabelBehaviour)scoreLabel.GetComponent<MonoBehaviour> ()).SetScore (score);
+						scoreLabel.GetComponent<ScoreLabelBehaviour> ().SetScore (score);
 				}
 		}
 
