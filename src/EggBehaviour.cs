@@ -52,8 +52,8 @@ public class EggBehaviour : MonoBehaviour {
 						if (eggType == "golden") {
 								// Golden refills one life up to 3; at full lives it scores as
 								// three eggs instead.
-								if (Game.Lives < 3) {
-										Game.Lives = Mathf.Min(Game.Lives+1,3);
+								if (Game.Lives < Game.NumberOfLives) {
+										Game.Lives = Mathf.Min(Game.Lives+1,Game.NumberOfLives);
 								} else {
 										Game.CatchEggs(3);
 								}
