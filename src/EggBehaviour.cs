@@ -14,7 +14,7 @@ public class EggBehaviour : MonoBehaviour {
 		public GameObject breakEgg;
 		public GameObject breakNormalEgg;
 
-		private GameObject egg;
+		private GameObject brokenEgg;
 
 		private bool didCatchEgg;
 
@@ -80,17 +80,17 @@ public class EggBehaviour : MonoBehaviour {
 		/// Repeat background hits are ignored once the broken egg exists.
 		/// </summary>
 		void BreakEgg() {
-				if (egg != null) { return; }
+				if (brokenEgg != null) { return; }
 				if (eggType == "normal") {
-						egg = Instantiate (breakNormalEgg) as GameObject;
+						brokenEgg = Instantiate (breakNormalEgg) as GameObject;
 				} else {
-						egg = Instantiate (breakEgg) as GameObject;
+						brokenEgg = Instantiate (breakEgg) as GameObject;
 				}
-				SkeletonAnimation skeletonAnimation = egg.GetComponent<SkeletonAnimation> ();
+				SkeletonAnimation skeletonAnimation = brokenEgg.GetComponent<SkeletonAnimation> ();
 				skeletonAnimation.state.SetAnimation (0, eggType + "_egg_brake", false);
 				skeletonAnimation.state.GetCurrent(0).timeScale = 1.5f;
-				egg.transform.parent = transform.parent;
-				egg.transform.position = new Vector2(transform.position.x, -7.2f);
+				brokenEgg.transform.parent = transform.parent;
+				brokenEgg.transform.position = new Vector2(transform.position.x, -7.2f);
 
 				// The egg is shrunk rather than deactivated so its coroutines keep running until
 				// DestroyEgg.
@@ -110,7 +110,7 @@ public class EggBehaviour : MonoBehaviour {
 				yield return new WaitForSeconds (0.3f);
 				GameObject background = GameObject.FindGameObjectWithTag("Background");
 				GameBahaviour game = background.GetComponent<GameBahaviour> ();
-				game.AddChick (egg.transform.position.x);
+				game.AddChick (brokenEgg.transform.position.x);
 				Game.Lives--;
 		}
 
@@ -122,8 +122,8 @@ public class EggBehaviour : MonoBehaviour {
 				yield return new WaitForSeconds (1);
 				gameObject.SetActive (false);
 				Destroy (gameObject);
-				if (egg != null) {
-						Destroy(egg);
+				if (brokenEgg != null) {
+						Destroy(brokenEgg);
 				}
 		}
 }
